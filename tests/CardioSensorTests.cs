@@ -10,7 +10,7 @@ namespace Cardio
     public class CardioSensorTests
     {
         // The standard wave, as Signal draws it with timing and amplitudes fixed.
-        static double[] Standard()
+        internal static double[] Standard()
         {
             Signal signal = new Signal(1000);
             signal.blockU = signal.blockT = true;

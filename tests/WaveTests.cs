@@ -8,17 +8,15 @@ namespace Cardio
         [Fact]
         public void FixedSignalFallsOnItsLandmarks()
         {
-            Signal signal = new Signal(1000);
-            signal.blockU = signal.blockT = true;
-            signal.create();
-            for (int i = 0; i <= 125; i++) Assert.Equal(0.0, signal.U[i]);
-            Assert.Equal(0.2, signal.U[250], 9);
-            Assert.Equal(-0.2, signal.U[420], 9);
-            Assert.Equal(1.0, signal.U[500], 9);
-            Assert.Equal(-0.35, signal.U[580], 9);
-            Assert.Equal(0.0, signal.U[620], 9);
-            Assert.Equal(0.3, signal.U[750], 9);
-            for (int i = 900; i < 1000; i++) Assert.Equal(0.0, signal.U[i], 9);
+            double[] wave = CardioSensorTests.Standard();
+            for (int i = 0; i <= 125; i++) Assert.Equal(0.0, wave[i]);
+            Assert.Equal(0.2, wave[250], 9);
+            Assert.Equal(-0.2, wave[420], 9);
+            Assert.Equal(1.0, wave[500], 9);
+            Assert.Equal(-0.35, wave[580], 9);
+            Assert.Equal(0.0, wave[620], 9);
+            Assert.Equal(0.3, wave[750], 9);
+            for (int i = 900; i < 1000; i++) Assert.Equal(0.0, wave[i], 9);
         }
 
         [Fact]
