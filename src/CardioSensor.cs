@@ -18,7 +18,7 @@ namespace Cardio
         int Ncnt = 1000;
         public CardioSensor()
         {
-            rnd = new Random(Environment.TickCount);
+            rnd = new Random();
             thread = new Thread(heart);
             thread.Start();
         
@@ -110,7 +110,7 @@ namespace Cardio
         double K = 10000;
         public Noise(int Ncnt)
         {
-            rnd = new Random(Environment.TickCount);
+            rnd = new Random();
             this.Ncnt = Ncnt;
             U = new double[Ncnt];
         }
@@ -139,7 +139,7 @@ namespace Cardio
 
         public Signal(int Ncnt)
         {
-            rnd = new Random(Environment.TickCount);
+            rnd = new Random();
             this.Ncnt = Ncnt;
             U= new double[Ncnt];
         }
