@@ -25,7 +25,7 @@ namespace Cardio
         }
         public void heart()
         {
-            bool blockNoice=false;
+            bool blockNoise=false;
             bool stop = false;
             // Beat period is drawn once per thread, 60 to 109 percent of Period0, so 600 to 1090
             // ms.
@@ -58,13 +58,13 @@ namespace Cardio
                     switch (l)
                     {
                         case 1956:
-                            blockNoice = true;
+                            blockNoise = true;
                             break;
                         case 1960:
                             signal.blockU = signal.blockT = true;
                             break;
                         case 1961:
-                            blockNoice = signal.blockU = signal.blockT = true;
+                            blockNoise = signal.blockU = signal.blockT = true;
                             break;
 
                     }
@@ -82,7 +82,7 @@ namespace Cardio
                     // 850, i = 425 reads sample 500, the R peak.
                     int j = (int)(signal.Ncnt * i / (double)Period);
                     U = signal.U[j];
-                    if (!blockNoice) U += noise.U[j];
+                    if (!blockNoise) U += noise.U[j];
 
 
                     Thread.Sleep(ThreadSleep);
