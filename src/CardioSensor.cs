@@ -42,12 +42,12 @@ namespace Cardio
                 // codes are re-read on every beat.
                 if (c1 != c)
                 {
-                    int l = 0;
+                    int code = 0;
                     try
                     {
                         // A string code is parsed for the switch below, while a boxed int 1 stops
-                        // the loop; any other type leaves l at 0 and changes nothing.
-                        l = int.Parse((string)c);
+                        // the loop; any other type leaves code at 0 and changes nothing.
+                        code = int.Parse((string)c);
                     }
                     catch { };
                     try
@@ -55,7 +55,7 @@ namespace Cardio
                         if ((int)c == 1) stop = true;
                     }
                     catch { };
-                    switch (l)
+                    switch (code)
                     {
                         case 1956:
                             blockNoise = true;
