@@ -34,13 +34,13 @@ namespace Cardio
             int ThreadSleep = 10;
             signal = new Signal(Ncnt);
             noise = new Noise(Ncnt);
-            object c1 = c;
+            object initialC = c;
             while (!stop)
             {
                 // The control object is compared by reference, so assigning c any new value, even
-                // an equal one, is seen as a change; c1 is never updated, so once c changes the
-                // codes are re-read on every beat.
-                if (c1 != c)
+                // an equal one, is seen as a change; initialC is never updated, so once c changes
+                // the codes are re-read on every beat.
+                if (initialC != c)
                 {
                     int code = 0;
                     try
@@ -89,9 +89,9 @@ namespace Cardio
                     i += ThreadSleep;
                 }
                 // Adds a random pause of up to a tenth of the period between beats: Period 850
-                // gives c2 in 0..84.
-                int c2 = (int)(Period * rnd.Next(0, 50) / 500.0);
-                Thread.Sleep(rnd.Next(c2));
+                // gives maxPause in 0..84.
+                int maxPause = (int)(Period * rnd.Next(0, 50) / 500.0);
+                Thread.Sleep(rnd.Next(maxPause));
 
 
             }
